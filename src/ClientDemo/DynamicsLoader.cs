@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using NPush.Passive;
-using ESBasic;
 
 namespace NPush.EntranceDemo.Client
 {
