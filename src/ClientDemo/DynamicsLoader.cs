@@ -77,7 +77,10 @@ namespace NPush.EntranceDemo.Client
             listIndex = new List<long>(messageList.Keys);
             listIndex.Sort();
 
-            flowLayoutPanel.Controls.Clear();//添加前清理动态列表加载面板
+            while (flowLayoutPanel.Controls.Count > 0)//添加前清理动态列表加载面板
+            {
+                flowLayoutPanel.Controls[0].Dispose();
+            }
             foreach (long value in listIndex)
             {
                 DynamicsControl dynamicsControl = new DynamicsControl();

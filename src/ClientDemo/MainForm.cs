@@ -37,7 +37,7 @@ namespace Client
             Load += (sender, e) => Program.client.Pull(long.MaxValue, false);
         }
 
-        //推送可能来自其他线程，也可能来自Load中的Pull，故用BeginInvoke排队加载
+        //推送可能来自其他线程或Load中的Pull，故用BeginInvoke排队加载
         private void client_MomentsPushed(Dictionary<long, PushedMessage> list)
         {
             BeginInvoke(new Action(() => dynamicsLoader.Load(list, dynamicsPanel, Program.client)));

@@ -50,7 +50,6 @@ namespace ClientDemo.Tests
             public void Pull(long index, bool newer) { Pulls.Add(index); }
         }
 
-        //最新的在前的20条动态
         private static Dictionary<long, PushedMessage> Moments(long newest)
         {
             return Enumerable.Range(0, 20).ToDictionary(i => newest - i, i => new PushedMessage { Content = new byte[0] });
@@ -64,8 +63,10 @@ namespace ClientDemo.Tests
             FlowLayoutPanel panel = new FlowLayoutPanel();
             loader.Load(Moments(24), panel, client);
             Assert.Equal(20, panel.Controls.Count);
+            Control oldMoment = panel.Controls[0];
             Assert.Equal(new long[] { 4 }, client.Pulls);
             loader.Load(Moments(25), panel, client);
+            Assert.True(oldMoment.IsDisposed);
             Assert.Equal(new long[] { 4 }, client.Pulls);
             Dictionary<long, PushedMessage> jump = Moments(70);
             loader.Load(jump, panel, client);
